@@ -17,7 +17,7 @@ namespace 手动添加打印机
             {
                 // Only the first '=' splits. Later repeated keys overwrite earlier ones, and a
                 // bare "dir" or "inf" line throws.
-                string[] pair = s.Split(new char[] { '=' });
+                string[] pair = s.Split(new char[] { '=' }, 2);
                 if (pair[0] == "dir")
                     Dir = pair[1];
                 else if (pair[0] == "inf")
@@ -81,12 +81,9 @@ namespace 手动添加打印机
             {
                 //此处的assignmentDir指的是复制文件目录下的文件夹   
                 string assignmentDir = copyDire + directionPath;
-                // A subfolder that already exists on the target is not recursed into.
                 if (!Directory.Exists(assignmentDir))
-                {
                     Directory.CreateDirectory(assignmentDir);
-                    Copy(directionPath, copyDire);
-                }
+                Copy(directionPath, copyDire);
             }
             //获得源文件下所有文件   
             string[] fileName = Directory.GetFiles(dire);

@@ -34,19 +34,22 @@ public sealed class ProgramTests : IDisposable
     [Fact]
     public void ConfigLaterKeyWinsAndOtherLinesAreIgnored()
     {
-        var (code, log) = Run("[printer]\ndir=old\ndir=drv\nname=x\ninf=x.inf\ninf=drv\\a.inf\n");
+        var (code, log) = Run("[printer]\ndir=old\ndir=drv\nname=x\ninf=x.inf\ninf=drv\\a=b.inf\n");
         Assert.Equal(0, code);
-        Assert.Equal(@"rundll32.exe printui.dll,PrintUIEntry /ii /f ""C:\drv\a.inf""", log[2]);
+        Assert.Equal(@"rundll32.exe printui.dll,PrintUIEntry /ii /f ""C:\drv\a=b.inf""", log[2]);
     }
 
     [Fact]
     public void CopiesDriverFolderWithSubfoldersReplacingFiles()
     {
         Write("drv/sub/b.dll", "new");
+        Write("drv/kept/c.dll", "new");
         Write(@"C:\drv/a.inf", "old");
+        Write(@"C:\drv/kept/c.dll", "old");
         Run();
         Assert.Equal("new", Read(@"C:\drv/a.inf"));
         Assert.Equal("new", Read(@"C:\drv/sub/b.dll"));
+        Assert.Equal("new", Read(@"C:\drv/kept/c.dll"));
     }
 
     [Fact]
