@@ -23,7 +23,7 @@ public sealed class ProgramTests : IDisposable
     (int Code, string[] Log) Run(string config = "dir=drv\ninf=drv\\a.inf\n")
     {
         Write("config.ini", config);
-        var start = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "手动添加打印机.dll")) { WorkingDirectory = work };
+        var start = new ProcessStartInfo("dotnet", [Path.Combine(AppContext.BaseDirectory, "手动添加打印机.dll")]) { WorkingDirectory = work };
         start.Environment["PATH"] = Stubs + ":" + start.Environment["PATH"];
         using var p = Process.Start(start)!;
         p.WaitForExit();
