@@ -42,10 +42,10 @@ namespace 手动添加打印机
         {
             INI ini = new INI("config.ini");          
             Copy(ini.Dir, "C:\\");
-            string str = string.Format(@"sc config Spooler start= auto");
+            string str = @"sc config Spooler start= auto";
             // The spooler is set to start and started before the driver install.
             Cmd(str);
-            str = string.Format(@"net start Spooler");
+            str = @"net start Spooler";
             Cmd(str);
             // The inf path is relative to C:\, matching the copy. Its quotes are removed and the
             // path is re-quoted so spaces survive.
@@ -56,7 +56,7 @@ namespace 手动添加打印机
         }
         private static void Cmd(string msg)
         {
-            System.Diagnostics.Process p = new System.Diagnostics.Process();
+            Process p = new Process();
             p.StartInfo.FileName = "cmd.exe";
             p.StartInfo.UseShellExecute = false;
             p.StartInfo.RedirectStandardInput = true;
