@@ -12,12 +12,12 @@ namespace 手动添加打印机
 
         public INI(string name)
         {
-            string[] str = File.ReadAllLines(name, Encoding.Default);
-            foreach (string s in str)
+            string[] lines = File.ReadAllLines(name, Encoding.Default);
+            foreach (string line in lines)
             {
                 // Only the first '=' splits. Later repeated keys overwrite earlier ones, and a
                 // bare "dir" or "inf" line throws.
-                string[] pair = s.Split(new char[] { '=' }, 2);
+                string[] pair = line.Split(new char[] { '=' }, 2);
                 if (pair[0] == "dir")
                     Dir = pair[1];
                 else if (pair[0] == "inf")
@@ -42,19 +42,19 @@ namespace 手动添加打印机
         {
             INI ini = new INI("config.ini");          
             Copy(ini.Dir, "C:\\");
-            string str = @"sc config Spooler start= auto";
+            string command = @"sc config Spooler start= auto";
             // The spooler is set to start and started before the driver install.
-            Cmd(str);
-            str = @"net start Spooler";
-            Cmd(str);
+            Cmd(command);
+            command = @"net start Spooler";
+            Cmd(command);
             // The inf path is relative to C:\, matching the copy. Its quotes are removed and the
             // path is re-quoted so spaces survive.
-            str = string.Format(@"rundll32.exe printui.dll,PrintUIEntry /ii /f {0}", "\"" + @"C:\" + ini.Inf.Replace("\"", "") + "\"");
-            Cmd(str);
-            str = @"control printers";
-            Cmd(str);
+            command = string.Format(@"rundll32.exe printui.dll,PrintUIEntry /ii /f {0}", "\"" + @"C:\" + ini.Inf.Replace("\"", "") + "\"");
+            Cmd(command);
+            command = @"control printers";
+            Cmd(command);
         }
-        private static void Cmd(string msg)
+        private static void Cmd(string command)
         {
             Process p = new Process();
             p.StartInfo.FileName = "cmd.exe";
@@ -66,33 +66,33 @@ namespace 手动添加打印机
             p.Start();
             // The appended "&exit" makes cmd quit after the command, so ReadToEnd below returns
             // once the command finishes and Main runs each step in order.
-            p.StandardInput.WriteLine(msg+"&exit");
+            p.StandardInput.WriteLine(command+"&exit");
             p.StandardOutput.ReadToEnd();
             p.Close();
         }
-        private static void Copy(string dire, string copyDire)
+        private static void Copy(string sourceDir, string targetDir)
         {
-            // Target paths are plain string joins, so dire must be relative: "drv" becomes
-            // "C:\drv". GetDirectories returns paths prefixed with dire, so subfolders map the
+            // Target paths are plain string joins, so sourceDir must be relative: "drv" becomes
+            // "C:\drv". GetDirectories returns paths prefixed with sourceDir, so subfolders map the
             // same way.
-            Directory.CreateDirectory(copyDire + dire);
-            string[] directionName = Directory.GetDirectories(dire);
-            foreach (string directionPath in directionName)
+            Directory.CreateDirectory(targetDir + sourceDir);
+            string[] subDirs = Directory.GetDirectories(sourceDir);
+            foreach (string subDir in subDirs)
             {
-                //此处的assignmentDir指的是复制文件目录下的文件夹   
-                string assignmentDir = copyDire + directionPath;
-                if (!Directory.Exists(assignmentDir))
-                    Directory.CreateDirectory(assignmentDir);
-                Copy(directionPath, copyDire);
+                //此处的targetSubDir指的是复制文件目录下的文件夹
+                string targetSubDir = targetDir + subDir;
+                if (!Directory.Exists(targetSubDir))
+                    Directory.CreateDirectory(targetSubDir);
+                Copy(subDir, targetDir);
             }
             //获得源文件下所有文件   
-            string[] fileName = Directory.GetFiles(dire);
-            foreach (string file in fileName)
+            string[] files = Directory.GetFiles(sourceDir);
+            foreach (string file in files)
             {
-                string name = copyDire + file;
+                string targetFile = targetDir + file;
                 //将源文件文件全部copy到指定文件中   
-                if (File.Exists(name)) File.Delete(name);
-                File.Copy(file, name);
+                if (File.Exists(targetFile)) File.Delete(targetFile);
+                File.Copy(file, targetFile);
             }
         }
     }
